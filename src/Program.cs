@@ -15,7 +15,9 @@ namespace Zbierak
             DateTime dzienOut = new DateTime();
             // A run needs either a nonzero year or a day in exact yyyy-MM-dd form; with neither,
             // nothing is downloaded.
-            if (!Parser.Default.ParseArguments(args, opcja) 
+            var wynik = Parser.Default.ParseArguments<Opcja>(args);
+            wynik.WithParsed(p => opcja = p);
+            if (wynik.Tag == ParserResultType.NotParsed
                 || (opcja.Rok == 0 && !(DateTime.TryParseExact(opcja.Dzien, "yyyy-MM-dd",
                     CultureInfo.InvariantCulture, DateTimeStyles.None, out dzienOut))))
             {

@@ -20,12 +20,5 @@ namespace Zbierak.Modele
         /// </summary>
         [Option('d', "dzien", Required = false, HelpText = "Podaj dzien, dla którego mają być pobierane kursy.")]
         public string Dzien { get; set; }
-
-        /// <summary>
-        /// The parser fills this with the errors of the last parse; the program only checks the
-        /// bool result.
-        /// </summary>
-        [ParserState]
-        public IParserState OstatniStan { get; set; }
     }
 }
