@@ -90,9 +90,8 @@ namespace Zbierak.Serwisy
         public List<Kurs> PobierzKursy(ISheet zakladka, Dictionary<string, int> kolumnyWalutowe)
         {
             var listaKursow = new List<Kurs>();
-            // Rows 0 and 1 are headers; data starts at row 2. The strict bound leaves out the row
-            // at LastRowNum.
-            for (int i = 2; i < zakladka.LastRowNum; i++)
+            // Rows 0 and 1 are headers; data starts at row 2.
+            for (int i = 2; i <= zakladka.LastRowNum; i++)
             {
                 var wiersz = zakladka.GetRow(i);
                 if (wiersz == null) break;
