@@ -103,18 +103,20 @@ namespace Zbierak.Tests
         }
 
         [Fact]
-        public void ArkuszKonczacySieDniem_CzytaOstatniWiersz()
+        public void ArkuszZLukaWNaglowkuKonczacySieDniem_CzytaKolumnyIOstatniWiersz()
         {
+            // Nagłówek: "data", pusta kolumna 1, liczba w kolumnie 2, "1 usd" w kolumnie 3.
             var ksiazka = new HSSFWorkbook();
             var arkusz = ksiazka.CreateSheet();
             arkusz.CreateRow(0).CreateCell(0).SetCellValue("data");
-            arkusz.GetRow(0).CreateCell(1).SetCellValue("1 usd");
-            arkusz.CreateRow(1).CreateCell(1).SetCellValue("dolar amerykański");
+            arkusz.GetRow(0).CreateCell(2).SetCellValue(100);
+            arkusz.GetRow(0).CreateCell(3).SetCellValue("1 usd");
+            arkusz.CreateRow(1).CreateCell(3).SetCellValue("dolar amerykański");
             for (var i = 0; i < 2; i++)
             {
                 var wiersz = arkusz.CreateRow(2 + i);
                 wiersz.CreateCell(0).SetCellValue(new DateTime(2001, 1, 2 + i));
-                wiersz.CreateCell(1).SetCellValue(4.1 + i);
+                wiersz.CreateCell(3).SetCellValue(4.1 + i);
             }
             using (var plik = File.Create("archiwum_tab_a_2001.xls"))
             {

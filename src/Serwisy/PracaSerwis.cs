@@ -59,16 +59,20 @@ namespace Zbierak.Serwisy
             // ZnajdzKolumnyWalutowe.
             var waluty = Konfiguracja.Waluty.Distinct().ToList();
 
-            var client = new WebClient();
-            byte[] databytes = client.DownloadData(sciezka);
-            var mstream = new MemoryStream(databytes);
-            // HSSF reads only the legacy binary .xls format; only the first sheet is used.
-            var book = new HSSFWorkbook(mstream);
-            var sheet = book.GetSheetAt(0);
+            using (var client = new WebClient())
+            {
+                byte[] databytes = client.DownloadData(sciezka);
+                using (var mstream = new MemoryStream(databytes))
+                {
+                    // HSSF reads only the legacy binary .xls format; only the first sheet is used.
+                    var book = new HSSFWorkbook(mstream);
+                    var sheet = book.GetSheetAt(0);
 
-            var kolumnyWalutowe = ZnajdzKolumnyWalutowe(sheet, waluty);
-            var listaKursow = PobierzKursy(sheet, kolumnyWalutowe);
-            return listaKursow;
+                    var kolumnyWalutowe = ZnajdzKolumnyWalutowe(sheet, waluty);
+                    var listaKursow = PobierzKursy(sheet, kolumnyWalutowe);
+                    return listaKursow;
+                }
+            }
         }
 
         public void Zapisz(string sciezka, List<Kurs> kursy)
@@ -113,10 +117,10 @@ namespace Zbierak.Serwisy
         private Dictionary<string, int> ZnajdzKolumnyWalutowe(ISheet zakladka, List<string> waluty)
         {
             var slownik = new Dictionary<string, int>();
-            var liczbaKolumn = zakladka.GetRow(0).Cells.Count;
+            var liczbaKolumn = zakladka.GetRow(0).LastCellNum;
             for (int i = 0; i < liczbaKolumn; i++)
             {
-                string nazwaWaluty = zakladka.GetRow(0).GetCell(i).StringCellValue ?? "";
+                string nazwaWaluty = zakladka.GetRow(0).GetCell(i)?.ToString() ?? "";
                 nazwaWaluty = nazwaWaluty.ToUpper();
                 foreach (var waluta in waluty)
                 {
