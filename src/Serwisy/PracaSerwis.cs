@@ -24,8 +24,8 @@ namespace Zbierak.Serwisy
             {
                 // Any failure while downloading, parsing or writing is only logged, so the program
                 // still exits normally.
-                var a = SciagnijKursy(rok);
-                Zapisz(Konfiguracja.Wynik, a);
+                var kursy = SciagnijKursy(rok);
+                Zapisz(Konfiguracja.Wynik, kursy);
             }
             catch (Exception ex)
             {
