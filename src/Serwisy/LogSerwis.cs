@@ -29,7 +29,7 @@ namespace Zbierak.Serwisy
             if (LogManager.GetCurrentLoggers().Length == 0)
             {
                 // The config is looked up next to the executable, not in the working directory.
-                var basePath = AppDomain.CurrentDomain.BaseDirectory.ToString();
+                var basePath = AppDomain.CurrentDomain.BaseDirectory;
                 var configPath = basePath + "log4net.config";              
                 XmlConfigurator.Configure(new FileInfo(configPath));
             }

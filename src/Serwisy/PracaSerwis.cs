@@ -69,8 +69,7 @@ namespace Zbierak.Serwisy
                     var sheet = book.GetSheetAt(0);
 
                     var kolumnyWalutowe = ZnajdzKolumnyWalutowe(sheet, waluty);
-                    var listaKursow = PobierzKursy(sheet, kolumnyWalutowe);
-                    return listaKursow;
+                    return PobierzKursy(sheet, kolumnyWalutowe);
                 }
             }
         }
