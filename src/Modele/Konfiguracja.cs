@@ -4,7 +4,6 @@ using System.Collections.Generic;
  using System.Linq;
 // ReSharper disable once RedundantUsingDirective
 using System.Configuration;
-// ReSharper disable once RedundantUsingDirective
 
 namespace Zbierak.Modele
 {

@@ -1,7 +1,4 @@
 using System;
-// ReSharper disable once RedundantUsingDirective
-// ReSharper disable once RedundantUsingDirective
-// ReSharper disable once RedundantUsingDirective
 
 namespace Zbierak.Modele
 {

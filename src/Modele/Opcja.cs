@@ -1,5 +1,4 @@
 // ReSharper disable once RedundantUsingDirective
-// ReSharper disable once RedundantUsingDirective
 using CommandLine;
 
 namespace Zbierak.Modele

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 // ReSharper disable once RedundantUsingDirective
  using System.Linq;
 // ReSharper disable once RedundantUsingDirective
-// ReSharper disable once RedundantUsingDirective
 using NPOI.HSSF.UserModel;
 using System.Net;
 using NPOI.SS.UserModel;
